@@ -86,6 +86,9 @@ namespace TalbeDex
     public string[] DiscoverDeviceTypes;
     public Dictionary<string, string> DiscoverModelNumbers;
     public string[] ExcludedDeviceTypes;
+    // Where M-SEARCH is sent, and where NOTIFY is listened for (a multicast group is joined on each adapter)
+    public IPEndPoint MSearchEndPoint = new IPEndPoint(IPAddress.Broadcast, 1900);
+    public IPEndPoint NotifyEndPoint = new IPEndPoint(IPAddress.Parse("239.255.255.250"), 1900);
 
     UPnPDeviceFinder _FallbackFinder = null;
 
@@ -202,7 +205,7 @@ namespace TalbeDex
             if (l.ToLower().StartsWith("location:"))
               address = l.Substring(9).Trim();
           }
-          if ((address != String.Empty) && (device != null))
+          if ((device != null) && (!add || (address != String.Empty)))
           {
             if (add)
             {
@@ -236,7 +239,8 @@ namespace TalbeDex
       socketToListen.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 
       //Join multicast group and  bind it to a particular IP address
-      foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
+      bool multicast = (NotifyEndPoint.Address.GetAddressBytes()[0] & 0xF0) == 0xE0;
+      foreach (NetworkInterface adapter in multicast ? NetworkInterface.GetAllNetworkInterfaces() : new NetworkInterface[0])
       {
         if (adapter.NetworkInterfaceType == NetworkInterfaceType.Loopback)
           continue;
@@ -251,7 +255,7 @@ namespace TalbeDex
             {
               try
               {
-                socketToListen.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(IPAddress.Parse("239.255.255.250"), uni.Address));
+                socketToListen.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(NotifyEndPoint.Address, uni.Address));
                 break;
               }
               catch (Exception e)
@@ -268,9 +272,9 @@ namespace TalbeDex
       }
 
       {
-        IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Any, 1900);
+        IPEndPoint ipEndPoint = new IPEndPoint(multicast ? IPAddress.Any : NotifyEndPoint.Address, NotifyEndPoint.Port);
         socketToListen.Bind(ipEndPoint);
-        R_Ep = new IPEndPoint(0, 1900);
+        R_Ep = new IPEndPoint(0, NotifyEndPoint.Port);
         socketToListen.BeginReceiveFrom(MainBuffer, 0, MainBuffer.Length, SocketFlags.None, ref R_Ep, HandleReceive, new object[] { socketToListen, dispatcher });
       }
     }
@@ -294,7 +298,7 @@ namespace TalbeDex
         //Construct the packet payload
         byte[] sendData = System.Text.Encoding.ASCII.GetBytes(discovery_request);
 
-        EndPoint ep = new IPEndPoint(IPAddress.Broadcast, 1900);
+        EndPoint ep = MSearchEndPoint;
 
         // Data buffer for incoming data.
         byte[] recBuff = new byte[4096];
@@ -333,7 +337,6 @@ namespace TalbeDex
                     ((ExcludedDeviceTypes != null) && (ExcludedDeviceTypes.Contains(type))))
                   break;
                 add = true;
-                break;
               }
             }
           }

@@ -1,0 +1,41 @@
+// Stand-in for Windows' own UPnP service (upnp.dll, the "UPnP 1.0 Type Library" interop UPNPLib).
+// That service is part of Windows and cannot be had here: the finder answers with no devices,
+// so UPnP.DoNormalUPnP runs and finds nothing, as on a PC whose UPnP service is off.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UPNPLib
+{
+  public class UPnPDeviceFinder
+  {
+    public UPnPDevices FindByType(string typeUri, int flags)
+    {
+      return new UPnPDevices();
+    }
+  }
+
+  public class UPnPDevices : IEnumerable
+  {
+    readonly List<UPnPDevice> _Devices = new List<UPnPDevice>();
+
+    public IEnumerator GetEnumerator()
+    {
+      return _Devices.GetEnumerator();
+    }
+  }
+
+  public class UPnPDevice : IUPnPDeviceDocumentAccess
+  {
+    public string Type { get; set; }
+    public string ModelNumber { get; set; }
+    public string FriendlyName { get; set; }
+    public string SerialNumber { get; set; }
+    public string UniqueDeviceName { get; set; }
+    public string DocumentURL { get; set; }
+
+    public string GetDocumentURL()
+    {
+      return DocumentURL;
+    }
+  }
+}
