@@ -8,6 +8,7 @@ using WDDeviceDiscovery;
 using LormeVia;
 using WDLog;
 using WDNetAnalyzer;
+using Onboarder.DeviceModels;
 
 namespace Onboarder
 {
@@ -388,5 +389,25 @@ namespace Onboarder
                 process.Dispose();
             }
         }
+    }
+
+    /// <summary>
+    /// What the wizard's pages and dialogs share: the configured device model, discovery and its
+    /// results, the chosen device's REST API with the admin's credentials, and the processes the
+    /// program started.
+    /// </summary>
+    public class GlobalData
+    {
+        public IDeviceModel DeviceModel { get; set; }
+        public DeviceDiscovery DeviceDiscovery { get; set; }
+        public DeviceDiscovery DeviceDiscoverySubscription { get; set; }
+        public ScanLogGenerator ScanLogGenerator { get; set; }
+        public RestInterface REST { get; set; }
+        public string NasAdminUsername { get; set; }
+        public string NasAdminPassword { get; set; }
+        public string NasAdminUserID { get; set; }
+        public Process PerformanceTestsProcess { get; set; }
+        public Process DesktopAppInstallProcess { get; set; }
+        internal FileDownloader WDMyCloudDownloader { get; set; }
     }
 }

@@ -248,7 +248,7 @@ namespace Onboarder
             }
         }
 
-        internal static bool RunIxlaDorAccessTest
+        internal static bool RunWD2GoAccessTest
         {
             get
             {
@@ -256,7 +256,7 @@ namespace Onboarder
             }
         }
 
-        internal static bool ShowIxlaDorAccessTestFailure
+        internal static bool ShowWD2GoAccessTestFailure
         {
             get
             {

@@ -4,18 +4,16 @@ using System.Windows;
 using System.Windows.Threading;
 using WDUtilities;
 using TalbeDex;
-using System.Configuration;
-using LormeVia;
+using Onboarder;
+using WDLog;
 
-namespace Onboarder
+namespace WDDeviceDiscovery
 {
-    public delegate void OnNewResults(Object sender, EventArgs e);
-    public delegate void SimpleDelegate();
 
     /// <summary>
-    /// Merges the results of every discovery engine enabled in the app settings into one list kept
-    /// sorted by IP address, and tracks which device is selected. Changed and Done are raised
-    /// asynchronously on the WPF dispatcher, so Application.Current must exist.
+    /// Merges the results of every discovery engine enabled by the constructor's flags into one list
+    /// kept sorted by IP address, and tracks which device is selected. Changed and Done are raised
+    /// asynchronously on the dispatcher of the subscribed Application.
     /// </summary>
     public class DeviceDiscovery
     {
@@ -28,10 +26,13 @@ namespace Onboarder
         private SortableObservableCollection<Device> _AvailableDevices;
         private Device _CurrentDevice;
         private Device _UserSelectedDevice;
+        private Dispatcher _Dispatcher;
 
         public IDiscoverableDevice DeviceType { get; set; }
         public bool EnhancedDiscoveryEngineEnabled { get; set; }
         public bool TalbeDexDiscoveryEngineEnabled { get; set; }
+        public bool PingRestDiscoveryEngineEnabled { get; set; }
+        public bool LogDiscoveryEvents { get; set; }
 
         /// <summary>
         /// Engine versions are joined with ", " in the order the engines were added (TalbeDex before
@@ -74,41 +75,103 @@ namespace Onboarder
 
         public enum DiscoveryEngineType { EDE = 0, TalbeDex };
 
-        public DeviceDiscovery(IDiscoverableDevice deviceType )
+        /// <summary>
+        /// Creates the engines the flags name. They are initialised for the device type when the
+        /// first subscriber subscribes, so that must happen before Start. appFolderPath and
+        /// logFolder are handed to the enhanced engine; the log entries go through the static Logger
+        /// API, which writes to the same log as logger. With monitorNetwork the TalbeDex engine keeps
+        /// listening for devices that come and go after its first scan.
+        /// </summary>
+        public DeviceDiscovery(bool enhancedDiscoveryEngine, bool talbeDexDiscoveryEngine, bool pingRestDiscoveryEngine, string appFolderPath,
+            string logFolder, bool logDiscoveryEvents, Logger logger, bool monitorNetwork)
         {
-            DeviceType = deviceType;
+            LogDiscoveryEvents = logDiscoveryEvents;
 
             //TalbeDex ////////////////////////////////////////////////////////////////////////
-            string TalbeDexDiscoveryEngine = System.Configuration.ConfigurationManager.AppSettings["TalbeDexDiscoveryEngine"];
-            // Only a case-insensitive "true" turns the engine on. A missing, empty or any other
-            // value leaves it off.
-            TalbeDexDiscoveryEngineEnabled = (string.IsNullOrEmpty(TalbeDexDiscoveryEngine) == false) && string.Compare(TalbeDexDiscoveryEngine, "true", true) == 0;
+            TalbeDexDiscoveryEngineEnabled = talbeDexDiscoveryEngine;
             if (TalbeDexDiscoveryEngineEnabled == true)
             {
-                DiscoveryEngine de = new TalbeDexDiscoveryEngine();
-                de.DeviceAdded += new DiscoveryEngine.DeviceAddedDelegate(this.OnDeviceAdded);
-                de.DeviceRemoved += new DiscoveryEngine.DeviceRemovedDelegate(this.OnDeviceRemoved);
-                de.DiscoveryFinished += new DiscoveryEngine.DiscoveryFinishedDelegate(this.OnDiscoveryFinished);
-                de.Init(deviceType);
-                _DiscoveryEngines.Add(de);
+                AddEngine(new TalbeDexDiscoveryEngine(monitorNetwork));
             }
 
             //EDE ////////////////////////////////////////////////////////////////////////
-            string ediscoveryengine = System.Configuration.ConfigurationManager.AppSettings["EnhancedDiscoveryEngine"];
-            EnhancedDiscoveryEngineEnabled = (string.IsNullOrEmpty(ediscoveryengine) == false) && string.Compare(ediscoveryengine, "true", true) == 0;
+            EnhancedDiscoveryEngineEnabled = enhancedDiscoveryEngine;
             if (EnhancedDiscoveryEngineEnabled == true)
             {
-                DiscoveryEngine de = new EnhancedDiscoveryEngine();
-                de.DeviceAdded += new DiscoveryEngine.DeviceAddedDelegate(this.OnDeviceAdded);
-                de.DeviceRemoved += new DiscoveryEngine.DeviceRemovedDelegate(this.OnDeviceRemoved);
-                de.DiscoveryFinished += new DiscoveryEngine.DiscoveryFinishedDelegate(this.OnDiscoveryFinished);
                 // EDE Init throws NotSupportedException if an EDE already exists in the process,
                 // so only one DeviceDiscovery can have this engine enabled.
-                de.Init(deviceType);
-                _DiscoveryEngines.Add(de);
+                AddEngine(new EnhancedDiscoveryEngine(appFolderPath, logFolder));
+            }
+
+            //PingRest ////////////////////////////////////////////////////////////////////////
+            PingRestDiscoveryEngineEnabled = pingRestDiscoveryEngine;
+            if (PingRestDiscoveryEngineEnabled == true)
+            {
+                AddEngine(new PingRestDiscoveryEngine());
             }
 
             _AvailableDevices = new WDUtilities.SortableObservableCollection<Device>();
+        }
+
+        private void AddEngine(DiscoveryEngine de)
+        {
+            de.DeviceAdded += new DiscoveryEngine.DeviceAddedDelegate(this.OnDeviceAdded);
+            de.DeviceRemoved += new DiscoveryEngine.DeviceRemovedDelegate(this.OnDeviceRemoved);
+            de.DiscoveryFinished += new DiscoveryEngine.DiscoveryFinishedDelegate(this.OnDiscoveryFinished);
+            _DiscoveryEngines.Add(de);
+        }
+
+        /// <summary>
+        /// Events are raised on the application's dispatcher. The first subscription sets the
+        /// device type the engines search for; a handler, when given, hears every change.
+        /// </summary>
+        public DeviceDiscovery SubscribeToDiscoveryEvents(Application app, OnNewResults handler, DiscoverableDevice deviceType)
+        {
+            _Dispatcher = app.Dispatcher;
+            if (DeviceType == null)
+            {
+                DeviceType = deviceType;
+                foreach (DiscoveryEngine de in _DiscoveryEngines)
+                {
+                    de.Init(deviceType);
+                }
+            }
+            if (handler != null)
+            {
+                Changed += handler;
+            }
+            return this;
+        }
+
+        /// <summary>
+        /// The results a subscription sees: the devices found and the selection.
+        /// </summary>
+        public DeviceDiscovery Results
+        {
+            get { return this; }
+        }
+
+        public bool IsScanning
+        {
+            get { return !IsFinished; }
+        }
+
+        /// <summary>
+        /// The available device with this serial number, or null. Safe from any thread.
+        /// </summary>
+        public Device FindDevice(string serialNumber)
+        {
+            lock (_AvailableDevices)
+            {
+                foreach (Device device in _AvailableDevices)
+                {
+                    if (device.SerialNumber == serialNumber)
+                    {
+                        return device;
+                    }
+                }
+            }
+            return null;
         }
 
         /// <summary>
@@ -211,43 +274,6 @@ namespace Onboarder
         }
 
         /// <summary>
-        /// The device is reset to the localized NOT_AVAILABLE text and to unsupported before the
-        /// query. An empty reply or a caught exception therefore leaves those values in place.
-        /// </summary>
-        public void GetDeviceFirmwareVersion(Device device)
-        {
-            if (device == null)
-            {
-                return;
-            }
-
-            try
-            {
-                device.FirmwareVersion = LormeVia.LocaleMgr.Instance.LookupString("NOT_AVAILABLE");
-                device.FirmwareVersionSupported = false;
-                string firmwareVersion = RestInterface.GetDeviceFirmwareVersion(device.IP);
-                if (string.IsNullOrEmpty(firmwareVersion) == false)
-                {
-                    Version v = new Version(firmwareVersion.Replace("-", "."));
-                    device.FirmwareVersion = v.ToString();
-
-                    // does firmware version meet current minimum requirement?
-                    if (v >= DeviceType.MinimumFirmwareVersionRequired)
-                    {
-                        device.FirmwareVersionSupported = true;
-                    }
-                }
-
-                // Not raised when an exception is caught.
-                OnChanged(EventArgs.Empty);
-            }
-            catch (Exception e)
-            {
-                Logger.Log("DeviceDiscovery::GetDeviceFirmwareVersion_Task", Logger.Severity.ERROR, "Device " + device.IP, e);
-            }
-        }
-
-        /// <summary>
         /// Devices are keyed by IP address. The list stays sorted with ComparerIpAddress so that
         /// BinarySearch works. A repeat report for a known IP only merges its flags and name into
         /// the entry found first; the new object is dropped.
@@ -276,8 +302,9 @@ namespace Onboarder
                 _AvailableDevices.InsertSorted(device, Device.ComparerIpAddress);
             }
 
-            Logger.Log("DeviceDiscovery::OnDeviceAdded", Logger.Severity.INFORMATION,
-                "Added device: " + device.FriendlyName + " " + device.IP, null);
+            if (LogDiscoveryEvents)
+                Logger.Log("DeviceDiscovery::OnDeviceAdded", Logger.Severity.INFORMATION,
+                    "Added device: " + device.FriendlyName + " " + device.IP, null);
 
             // For a new device this only sets its found-by flag, since the name passed is its own.
             SetDeviceDiscoveryProperties(device, device.FriendlyName, howFound, device.RESTFailed);
@@ -294,8 +321,9 @@ namespace Onboarder
         {
             if (device != null)
             {
-                Logger.Log("DeviceDiscovery::OnAvailableCollectionChanged", Logger.Severity.INFORMATION,
-                    "Removed device: " + device.FriendlyName + " " + device.IP, null);
+                if (LogDiscoveryEvents)
+                    Logger.Log("DeviceDiscovery::OnAvailableCollectionChanged", Logger.Severity.INFORMATION,
+                        "Removed device: " + device.FriendlyName + " " + device.IP, null);
 
                 // check if removed device is currently selected device
                 bool isCurrentDeviceRemoved = _CurrentDevice != null && _CurrentDevice.Equals(device);
@@ -327,7 +355,7 @@ namespace Onboarder
             {
                 // BeginInvoke returns at once. Handlers run later on the UI thread at Send
                 // priority.
-                Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Send, Changed, this, e);
+                _Dispatcher.BeginInvoke(DispatcherPriority.Send, Changed, this, e);
             }
         }
 
@@ -335,7 +363,7 @@ namespace Onboarder
         {
             if (Done != null)
             {
-                Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Send, Done);
+                _Dispatcher.BeginInvoke(DispatcherPriority.Send, Done);
             }
         }
 

@@ -3,21 +3,21 @@ using System.Windows.Controls;
 using Onboarder.Utilities;
 using TalbeDex;
 
-namespace Onboarder
+namespace WDDeviceDiscovery
 {
     /// <summary>
     /// Describes the single-drive model. Every property returns a constant or a localized string,
     /// so instances hold no state.
     /// </summary>
-    public class MyBookLive : IDiscoverableDevice
+    public class MyBookLive : DiscoverableDevice
     {
         /// <summary>
         /// Must match the eDeviceModels value that other code switches on. MyBookLiveDuo returns
         /// its own value.
         /// </summary>
-        public override IDiscoverableDevice.eDeviceModels Model
+        public override DiscoverableDevice.eDeviceModels Model
         {
-            get { return IDiscoverableDevice.eDeviceModels.MyBookLive; }
+            get { return DiscoverableDevice.eDeviceModels.MyBookLive; }
         }
 
         /// <summary>
@@ -25,6 +25,11 @@ namespace Onboarder
         /// these flags tell the two models apart.
         /// </summary>
         public override bool IsMyBookLive
+        {
+            get { return true; }
+        }
+
+        public override bool IsFirstGeneration
         {
             get { return true; }
         }
@@ -254,17 +259,22 @@ namespace Onboarder
     /// Describes the two-drive model. It mirrors MyBookLive with its own model value, URN, images
     /// and _MBLD keys.
     /// </summary>
-    public class MyBookLiveDuo : IDiscoverableDevice
+    public class MyBookLiveDuo : DiscoverableDevice
     {
-        public override IDiscoverableDevice.eDeviceModels Model
+        public override DiscoverableDevice.eDeviceModels Model
         {
-            get { return IDiscoverableDevice.eDeviceModels.MyBookLiveDuo; }
+            get { return DiscoverableDevice.eDeviceModels.MyBookLiveDuo; }
         }
 
         /// <summary>
         /// This model overrides IsMyBookLiveDuo, not IsMyBookLive.
         /// </summary>
         public override bool IsMyBookLiveDuo
+        {
+            get { return true; }
+        }
+
+        public override bool IsFirstGeneration
         {
             get { return true; }
         }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using TalbeDex;
 
-namespace Onboarder
+namespace WDDeviceDiscovery
 {
     internal class TalbeDexDiscoveryEngine : DiscoveryEngine
     {
@@ -35,15 +35,22 @@ namespace Onboarder
         private bool _MonitorBroadcast;
 
         /// <summary>
+        /// Without monitorNetwork the engine does not go on listening after its first scan.
+        /// </summary>
+        public TalbeDexDiscoveryEngine(bool monitorNetwork)
+        {
+            _MonitorBroadcast = !monitorNetwork;
+        }
+
+        /// <summary>
         /// The string is built once and then cached. Its format is "TalbeDex " followed by the
-        /// four-part assembly version. LoadFrom resolves "TalbeDex.dll" against the current
-        /// directory.
+        /// four-part assembly version of the TalbeDex.dll the program loaded from its folder.
         /// </summary>
         public override string GetVersion()
         {
             if (string.IsNullOrEmpty(_EngineVersion))
             {
-                System.Reflection.Assembly WDCUPnPAssembly = System.Reflection.Assembly.LoadFrom("TalbeDex.dll");
+                System.Reflection.Assembly WDCUPnPAssembly = typeof(UPnP).Assembly;
                 System.Version UPnPEngineVersion = WDCUPnPAssembly.GetName().Version;
                 string UPnPDotNetReleaseString = UPnPEngineVersion.ToString();
 

@@ -2,7 +2,7 @@ using System.Threading;
 using TalbeDex;
 using System.Windows.Threading;
 
-namespace Onboarder
+namespace WDDeviceDiscovery
 {
     /// <summary>
     /// Base for discovery engines. Subclasses report through the Fire* methods. These post events

@@ -4,7 +4,7 @@ using TalbeDex;
 using System.Runtime.InteropServices;
 using System.Windows;
 
-namespace Onboarder
+namespace WDDeviceDiscovery
 {
     /// <summary>
     /// Wraps the native ApiWrapper.dll engine. Native callbacks reach the object through the static
@@ -15,6 +15,8 @@ namespace Onboarder
     {
         private static EnhancedDiscoveryEngine _Instance;
         private string _DeviceTypeModelMumber = "";
+        private string _AppFolderPath;
+        private string _LogFolder;
         private delegate void OnDeviceAddedDelegate([MarshalAs(UnmanagedType.BStr)]string ipAddress, [MarshalAs(UnmanagedType.BStr)]string friendlyName, [MarshalAs(UnmanagedType.BStr)]string serialNumber, [MarshalAs(UnmanagedType.BStr)]string protocol, [MarshalAs(UnmanagedType.Bool)] bool REST_Failed);
         private delegate void OnScanDoneDelegate();
         /// <summary>
@@ -39,6 +41,15 @@ namespace Onboarder
         [DllImport("ApiWrapper.dll", CharSet = CharSet.Unicode, SetLastError = true, CallingConvention = CallingConvention.StdCall, EntryPoint = "Stop")]
         private static extern void Stop();
 
+        /// <summary>
+        /// The native engine reads its configuration from appFolderPath and logs into logFolder.
+        /// </summary>
+        public EnhancedDiscoveryEngine(string appFolderPath, string logFolder)
+        {
+            _AppFolderPath = appFolderPath;
+            _LogFolder = logFolder;
+        }
+
         public override void Init(IDiscoverableDevice deviceType)
         {
             if (_Instance != null)
@@ -53,7 +64,7 @@ namespace Onboarder
             _DeviceAddedCallbackDelegate = OnDeviceAdded;
             _ScanDoneCallbackDelegate = OnScanDone;
 
-            Initialize(_DeviceTypeModelMumber, App.AppFolderPath, App.LogFolder);
+            Initialize(_DeviceTypeModelMumber, _AppFolderPath, _LogFolder);
         }
 
         private string _EngineVersion = "";

@@ -3,13 +3,59 @@ using System.IO;
 using System.Configuration;
 using LormeVia;
 
-namespace Onboarder
+namespace WDDeviceDiscovery
 {
     /// <summary>
-    /// Abstract base, despite its prefix, describing one product: its texts, images and page links.
-    /// Model and the Is* flags default to None and false unless a subclass overrides them.
+    /// What discovery and the wizard read of the configured product: its names, search type, flags,
+    /// minimum firmware and page links.
     /// </summary>
-    public abstract class IDiscoverableDevice
+    public interface IDiscoverableDevice
+    {
+        string Name { get; }
+        string ModelNumber { get; }
+        string UPnPDisoveryUri { get; }
+        string ShortName { get; }
+        string OLCServer { get; set; }
+        string CultureName { get; set; }
+        string DeviceImagePath_Selected { get; }
+        string DeviceImagePath_NotSelected { get; }
+        string DeviceImagePath_Pressed { get; }
+        string DeviceImagePath_Rollover { get; }
+        bool IsMyBookLive { get; }
+        bool IsMyBookLiveDuo { get; }
+        bool IsMyCloud { get; }
+        bool IsMyCloudEX2 { get; }
+        bool IsMyCloudEX4 { get; }
+        bool IsMyCloudMirror { get; }
+        bool IsMyCloudWiFi { get; }
+        bool IsFirstGeneration { get; }
+        bool IsSupportsRaidConfiguration { get; }
+        int DriveSlotCount { get; }
+        bool IsMinimumFirmwareVersionRequired { get; }
+        Version MinimumFirmwareVersionRequired { get; }
+        string PublicSharePath { get; }
+        string UserManualURL { get; }
+        string WDSupportURL { get; }
+        string OnlineLearningCenterURL { get; }
+        string WDSoftwareURL { get; }
+        string WDStoreURL { get; }
+        string PrivacyPolicyURL { get; }
+        string UploadContent { get; }
+        string BackUpMyFilesURL { get; }
+        string AccessMobileURL { get; }
+    }
+
+    /// <summary>
+    /// The configured models, by the names DeviceModelFactory maps to their classes.
+    /// </summary>
+    public enum eDeviceModels { MyBook_Live, MyBook_Live_Duo, My_Cloud, My_Cloud_EX2, My_Cloud_EX4, My_Cloud_Mirror, My_Cloud_WiFi };
+
+    /// <summary>
+    /// Base describing one product: its texts, images and page links. Model and the Is* flags
+    /// default to None and false unless a subclass overrides them; the texts and the logo and
+    /// device images are null unless a subclass gives them.
+    /// </summary>
+    public abstract class DiscoverableDevice : IDiscoverableDevice
     {
         public enum eDeviceModels { None = 0, Venue, MyBookLive, MyBookLiveDuo, Sentinel };
 
@@ -19,35 +65,35 @@ namespace Onboarder
         public abstract string ModelNumber { get; }
         public abstract string UPnPDisoveryUri { get; }
         public abstract string ShortName { get; }
-        public abstract string LogoImagePath { get; }
-        public abstract string DeviceImagePath { get; }
-        public abstract string DeviceImagePath_Selected { get; }
-        public abstract string DeviceImagePath_NotSelected { get; }
-        public abstract string DeviceImagePath_Pressed { get; }
-        public abstract string DeviceImagePath_Rollover { get; }
-        public abstract string InsideYourHome { get; }
-        public abstract string SearchingForDeviceText { get; }
-        public abstract string OnlineLearningCenterDesktopShortcutName { get; }
-        public abstract string OnlineLearningCenterDesktopShortcutDescription { get; }
-        public abstract string ShareDesktopShortcutName { get; }
-        public abstract string ShareDesktopShortcutDescription { get; }
-        public abstract string DashboardDesktopShortcutName { get; }
-        public abstract string DashboardDesktopShortcutDescription { get; }
-        public abstract string SelectDevice { get; }
-        public abstract string UpdateFirmwareWarning1 { get; }
-        public abstract string UpdateFirmwareWarning2 { get; }
-        public abstract string RescanYourNetwork1 { get; }
-        public abstract string RescanYourNetwork2 { get; }
-        public abstract string NoDeviceFound { get; }
-        public abstract string EnablingRemoteAccess { get; }
-        public abstract string WD2GoAccountCreated { get; }
-        public abstract string WD2GoAccountAlreadyExists { get; }
-        public abstract string RegisterMyDevice { get; }
-        public abstract string ConnectYourDevice { get; }
-        public abstract string ConnectACAdapter { get; }
-        public abstract string LEDGreen { get; }
-        public abstract string Congratulations { get; }
-        public abstract string AutomaticallyUpdate { get; }
+        public virtual string LogoImagePath { get { return null; } }
+        public virtual string DeviceImagePath { get { return null; } }
+        public virtual string DeviceImagePath_Selected { get; set; }
+        public virtual string DeviceImagePath_NotSelected { get; set; }
+        public virtual string DeviceImagePath_Pressed { get; set; }
+        public virtual string DeviceImagePath_Rollover { get; set; }
+        public virtual string InsideYourHome { get { return null; } }
+        public virtual string SearchingForDeviceText { get { return null; } }
+        public virtual string OnlineLearningCenterDesktopShortcutName { get { return null; } }
+        public virtual string OnlineLearningCenterDesktopShortcutDescription { get { return null; } }
+        public virtual string ShareDesktopShortcutName { get { return null; } }
+        public virtual string ShareDesktopShortcutDescription { get { return null; } }
+        public virtual string DashboardDesktopShortcutName { get { return null; } }
+        public virtual string DashboardDesktopShortcutDescription { get { return null; } }
+        public virtual string SelectDevice { get { return null; } }
+        public virtual string UpdateFirmwareWarning1 { get { return null; } }
+        public virtual string UpdateFirmwareWarning2 { get { return null; } }
+        public virtual string RescanYourNetwork1 { get { return null; } }
+        public virtual string RescanYourNetwork2 { get { return null; } }
+        public virtual string NoDeviceFound { get { return null; } }
+        public virtual string EnablingRemoteAccess { get { return null; } }
+        public virtual string WD2GoAccountCreated { get { return null; } }
+        public virtual string WD2GoAccountAlreadyExists { get { return null; } }
+        public virtual string RegisterMyDevice { get { return null; } }
+        public virtual string ConnectYourDevice { get { return null; } }
+        public virtual string ConnectACAdapter { get { return null; } }
+        public virtual string LEDGreen { get { return null; } }
+        public virtual string Congratulations { get { return null; } }
+        public virtual string AutomaticallyUpdate { get { return null; } }
         public abstract string UserManualURL { get; }
         public abstract string WDSupportURL { get; }
 
@@ -91,6 +137,41 @@ namespace Onboarder
             }
         }
 
+        public virtual bool IsMyCloud { get { return false; } }
+        public virtual bool IsMyCloudEX2 { get { return false; } }
+        public virtual bool IsMyCloudEX4 { get { return false; } }
+        public virtual bool IsMyCloudMirror { get { return false; } }
+        public virtual bool IsMyCloudWiFi { get { return false; } }
+
+        /// <summary>
+        /// The first generation of devices, the MyBookLive family.
+        /// </summary>
+        public virtual bool IsFirstGeneration { get { return false; } }
+
+        /// <summary>
+        /// Models whose drives the wizard formats into a RAID, and how many drive bays they have.
+        /// </summary>
+        public virtual bool IsSupportsRaidConfiguration { get { return false; } }
+        public virtual int DriveSlotCount { get { return 1; } }
+
+        public virtual string PublicSharePath { get { return "Public"; } }
+
+        /// <summary>
+        /// Host of the online learning center's pages and the culture of its texts, both set by the
+        /// program at start-up.
+        /// </summary>
+        public string OLCServer { get; set; }
+        public string CultureName { get; set; }
+
+        /// <summary>
+        /// True when a firmware version is required, that is when MinimumFirmwareVersionRequired is
+        /// above 0.0.0.0.
+        /// </summary>
+        public virtual bool IsMinimumFirmwareVersionRequired
+        {
+            get { return MinimumFirmwareVersionRequired > new Version(0, 0, 0, 0); }
+        }
+
         public virtual Version MinimumFirmwareVersionRequired
         {
             get
@@ -121,7 +202,7 @@ namespace Onboarder
         {
             get
             {
-                return "http://setup.vendor.example/?mod=product" + "&" + DeviceParameter + "&" + LanguageParameter;
+                return OLCServer + "/?mod=product" + "&" + DeviceParameter + "&" + LanguageParameter;
             }
         }
 
@@ -129,7 +210,7 @@ namespace Onboarder
         {
             get
             {
-                return "http://setup.vendor.example/?mod=download" + "&" + DeviceParameter + "&" + LanguageParameter;
+                return OLCServer + "/?mod=download" + "&" + DeviceParameter + "&" + LanguageParameter;
             }
         }
 
@@ -150,7 +231,7 @@ namespace Onboarder
         {
             get
             {
-                string path = System.IO.Path.Combine(App.AppFolderPath, @"..\Locale");
+                string path = System.IO.Path.Combine(Onboarder.App.AppFolderPath, @"..\Locale");
                 path = Path.Combine(path, LocaleMgr.Instance.CultureName);
                 path = Path.Combine(path, "EULA.html");
                 return path;
@@ -172,7 +253,7 @@ namespace Onboarder
         {
             get
             {
-                return "http://setup.vendor.example/?mod=faqs&faq=uploadMedia" + "&" + DeviceParameter;
+                return OLCServer + "/?mod=faqs&faq=uploadMedia" + "&" + DeviceParameter;
             }
         }
 
@@ -180,7 +261,7 @@ namespace Onboarder
         {
             get
             {
-                return "http://setup.vendor.example/?mod=faqs&faq=backItUp" + "&" + DeviceParameter + "&" + LanguageParameter;
+                return OLCServer + "/?mod=faqs&faq=backItUp" + "&" + DeviceParameter + "&" + LanguageParameter;
             }
         }
 
@@ -188,7 +269,7 @@ namespace Onboarder
         {
             get
             {
-                return "http://setup.vendor.example/?mod=faqs&faq=accessContent" + "&" + DeviceParameter + "&" + LanguageParameter;
+                return OLCServer + "/?mod=faqs&faq=accessContent" + "&" + DeviceParameter + "&" + LanguageParameter;
             }
         }
 
@@ -196,7 +277,7 @@ namespace Onboarder
         {
             get
             {
-                return "http://setup.vendor.example/?mod=download" + "&" + DeviceParameter + "&" + LanguageParameter;
+                return OLCServer + "/?mod=download" + "&" + DeviceParameter + "&" + LanguageParameter;
             }
         }
 
@@ -212,7 +293,7 @@ namespace Onboarder
         {
             get
             {
-                return "language=" + LocaleMgr.Instance.CultureName;
+                return "language=" + CultureName;
             }
         }
     }

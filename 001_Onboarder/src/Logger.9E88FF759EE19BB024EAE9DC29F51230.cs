@@ -7,8 +7,9 @@ using System.Threading;
 using System.Windows;
 using System.Xml;
 using Timer = System.Timers.Timer;
+using WDLogUtilities;
 
-namespace Onboarder
+namespace WDLog
 {
     /// <summary>
     /// The Logger logs messages to a file when the LogFilePath property is set and also writes errors to the Trace (Output Window)
@@ -84,6 +85,19 @@ namespace Onboarder
             _saveTimer.Enabled = true;
         }
 
+        /// <summary>
+        /// The program's logger: its entries go through the shared instance's document and save
+        /// timer to logFolder\logFileName, and company and product name the Event Log source and log.
+        /// </summary>
+        public Logger(LogType type, string company, string product, string logFileName, string logFolder)
+        {
+            Company = company;
+            Product = product;
+            _logger._eventSource = company;
+            _logger._eventLog = product;
+            LogFilePath = Path.Combine(logFolder, logFileName);
+        }
+
         #endregion
 
         #region Properties
@@ -141,6 +155,45 @@ namespace Onboarder
         {
             get { return _alsoLogToOutputWindow; }
             set { _alsoLogToOutputWindow = value; }
+        }
+
+        public bool LogToOutputWindow
+        {
+            get { return AlsoLogToOutputWindow; }
+            set { AlsoLogToOutputWindow = value; }
+        }
+
+        public void Log(string location, string message, Exception e = null)
+        {
+            _logger.DoLog(location, Severity.INFORMATION, message, e);
+        }
+
+        public void Log(string location, string message, Exception e, WDLogMsgType type)
+        {
+            _logger.DoLog(location, Severity.ERROR, message, e);
+        }
+
+        public void LogError(string location, string message, Exception e = null)
+        {
+            _logger.DoLog(location, Severity.ERROR, message, e);
+        }
+
+        public void LogError(string location, string message, Exception e, WDLogMsgType type)
+        {
+            _logger.DoLog(location, Severity.ERROR, message, e);
+        }
+
+        public void LogWarning(string location, string message)
+        {
+            _logger.DoLog(location, Severity.WARNING, message);
+        }
+
+        /// <summary>
+        /// Writes the entries waiting for the save timer now.
+        /// </summary>
+        public void FlushLog()
+        {
+            _logger.Save();
         }
 
         #endregion
@@ -308,7 +361,7 @@ namespace Onboarder
         {
             try
             {
-                while (e.InnerException != null)
+                while (e != null)
                 {
                     errorMessage = errorMessage + "Message" + "\r\n";
                     errorMessage = errorMessage + e.Message.ToString() + "\r\n\r\n";

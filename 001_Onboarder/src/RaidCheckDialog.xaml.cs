@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 
-using RestInterface;
+using static Onboarder.RestInterface;
 
 namespace Onboarder
 {

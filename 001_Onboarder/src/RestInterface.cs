@@ -837,6 +837,55 @@ namespace Onboarder
         }
 
         /// <summary>
+        /// Read the device's name and firmware version through its REST API. True when the
+        /// device answers.
+        /// </summary>
+        public static bool GetSystemInformation(Orion orion, out string deviceName, out string firmwareVersion, out HttpStatusCode httpStatusCode)
+        {
+            deviceName = "";
+            firmwareVersion = "";
+            httpStatusCode = HttpStatusCode.ServiceUnavailable;
+            try
+            {
+                SystemInformation information = orion.GetSystemInformation();
+                httpStatusCode = orion.LastHttpStatusCode;
+                deviceName = information.Name;
+                firmwareVersion = information.FirmwareVersion;
+                return httpStatusCode == HttpStatusCode.OK;
+            }
+            catch { /* continue */ }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Read the device's name, firmware version, power state, status and errors through its
+        /// REST API. True when the device answers.
+        /// </summary>
+        public static bool GetSystemState(Orion orion, out string deviceName, out string firmwareVersion, out string powerState, out string systemStatus, out string systemErrors, out HttpStatusCode httpStatusCode)
+        {
+            powerState = "";
+            systemStatus = "";
+            systemErrors = "";
+            if (!GetSystemInformation(orion, out deviceName, out firmwareVersion, out httpStatusCode))
+            {
+                return false;
+            }
+            try
+            {
+                SystemState state = orion.GetSystemState();
+                httpStatusCode = orion.LastHttpStatusCode;
+                powerState = state.PowerState;
+                systemStatus = state.Status;
+                systemErrors = state.Errors;
+                return httpStatusCode == HttpStatusCode.OK;
+            }
+            catch { /* continue */ }
+
+            return false;
+        }
+
+        /// <summary>
         /// Get a value or "" if empty.
         /// </summary>
         /// <param name="value"></param>
@@ -870,6 +919,9 @@ namespace Onboarder
                     break;
 
                 case "busy":                                 // Busy
+                    result = RestInterface.eRaidStatus.Busy;
+                    break;
+
                 case "no_drives_found":                      // NoDrives
                     result = RestInterface.eRaidStatus.NoDrives;
                     break;

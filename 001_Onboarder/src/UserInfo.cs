@@ -26,19 +26,20 @@ namespace Onboarder
 
         public UserInfo(string user_id, string username, string fullname, bool isAdmin, bool hasPassword)
         {
-            int parsedUserId = 1;
+            int parsedUserId;
 
-            // On a null or non-numeric user_id, TryParse sets the out value to 0, so UserId
-            // becomes 0 and not the 1 set above.
-            int.TryParse(user_id, out parsedUserId);
+            // A null or non-numeric user_id gives the default id 1.
+            if (!int.TryParse(user_id, out parsedUserId))
+                parsedUserId = 1;
 
             Initialize(parsedUserId, username, fullname, isAdmin, hasPassword);
         }
 
         public UserInfo(string user_id, string username, string fullname, string is_admin, string is_password)
         {
-            int parsedUserId   = 1;
-            int.TryParse(user_id, out parsedUserId);
+            int parsedUserId;
+            if (!int.TryParse(user_id, out parsedUserId))
+                parsedUserId = 1;
 
             bool parsedIsAdmin = false;
             // bool.TryParse accepts only "true" or "false" in any letter case, with surrounding
@@ -179,8 +180,7 @@ namespace Onboarder
         public static List<UserInfo> GetAdminUsers(List<UserInfo> userInfoList, bool IsMBL = false)
         {
             var adminUsers = new List<UserInfo>();
-            // On MBL the admin is identified only by UserId 1, whatever the IsAdmin flag says. A
-            // user whose id failed to parse (0) is never picked.
+            // On MBL the admin is identified only by UserId 1, whatever the IsAdmin flag says.
             if (IsMBL)
                 adminUsers = userInfoList.Where(aui => aui.UserId == 1).ToList();
             else

@@ -37,6 +37,10 @@ namespace LormeVia
         /// once this is set.
         /// </summary>
         private static string _localFile;
+        /// <summary>
+        /// The locale name that stands for the current culture, as given to CreateInstance.
+        /// </summary>
+        private static string _currentCultureAlias;
 
         [DllImport("Kernel32.dll", EntryPoint = "FormatMessageW", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
         private static extern uint FormatMessage(uint dwFlags, IntPtr lpSource,
@@ -198,6 +202,18 @@ namespace LormeVia
         public static void CreateInstance(string tmxXml)
         {
             // Ignored if the manager already exists; it is never rebuilt.
+            CreateLocalInstance(tmxXml);
+        }
+
+        /// <summary>
+        /// Create an instance of the LocaleMgr object whose lookups under the given name (or an
+        /// empty one) use the current culture.
+        /// </summary>
+        /// <param name="tmxXml">xml that represents a tmx</param>
+        /// <param name="name">name that callers pass to LookupString for the current culture</param>
+        public static void CreateInstance(string tmxXml, string name)
+        {
+            _currentCultureAlias = name;
             CreateLocalInstance(tmxXml);
         }
 
@@ -418,11 +434,15 @@ namespace LormeVia
         /// the string is returned.
         /// </summary>
         /// <param name="tuid">XML Document to find string in</param>
-        /// <param name="locale">Locale to find search for</param>
+        /// <param name="locale">Locale to find search for; empty or the name given to CreateInstance means the current culture</param>
         /// <returns>locale string else tuid</returns>
         public string LookupString(string tuid, string locale)
         {
             string result = string.Empty;
+            if (string.IsNullOrEmpty(locale) || string.Equals(locale, _currentCultureAlias, StringComparison.OrdinalIgnoreCase))
+            {
+                locale = this._cultureName;
+            }
             try
             {
                 XPathNavigator nav = this.Provider.Document.CreateNavigator();
@@ -574,10 +594,10 @@ namespace LormeVia
                     switch (Instance.CultureFolder)
                     {
                         case "zh_CN.lproj":
-                            ff = new FontFamily("MingLiU");
+                            ff = new FontFamily("SimSun");
                             break;
                         case "zh_TW.lproj":
-                            ff = new FontFamily("SimSun");
+                            ff = new FontFamily("MingLiU");
                             break;
                         case "ja_JP.lproj":
                             ff = new FontFamily("MS UI Gothic");

@@ -30,6 +30,12 @@ namespace Onboarder.DeviceModels
         public string DeviceImagePath { get { return "/Onboarder;component/Resources/Images/MyCloudWiFi.png"; } }
 
         /// <summary>
+        /// This single-drive model has no drive-slot art and no formatting footnote: both are empty
+        /// strings, as for MyCloud.
+        /// </summary>
+        public string RaidSlotsImagePath { get { return ""; } }
+
+        /// <summary>
         /// Every read repeats the lookup, so the text follows whatever locale is current at that
         /// moment.
         /// </summary>
@@ -91,6 +97,8 @@ namespace Onboarder.DeviceModels
 
         public string RenameYourDeviceDescription { get { return LormeVia.LocaleMgr.Instance.LookupString("RENAME_YOUR_DEVICE_DESC_MCW", ""); } }
         public string RenameYourDeviceFootnote { get { return LormeVia.LocaleMgr.Instance.LookupString("RENAME_YOUR_DEVICE_FOOTNOTE_MCW", ""); } }
+        public string FirmwareUpdateSuccessful { get { return LormeVia.LocaleMgr.Instance.LookupString("FW_UPDATE_SUCCESS_DESC_MCW", ""); } }
+        public string FormattingFootnote { get { return ""; } }
 
         #endregion
 

@@ -11,6 +11,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Security;
 using System.Security.Cryptography;
+using WDNetAnalyzer.Interop;
+using WDOrionAPI;
 
 namespace Onboarder.Utilities
 {
@@ -61,29 +63,30 @@ namespace Onboarder.Utilities
 			}
 		}
 
+		/// <summary>
+		/// The device's REST API, as the program holds it.
+		/// </summary>
+		public Orion Orion { get; set; }
+
 		public bool SystemInformation_Test(string deviceNameOrIPAddress)
 		{
-			RestInterface restInterface = new RestInterface();
-
 			// Test NAS restInterface's GetSystemInformation
 			string returnDeviceName;
 			string returnFirmwareVersion;
 			System.Net.HttpStatusCode httpStatusCode;
 			// True only if the device call reports success; the returned values are discarded.
-			return RestInterface.GetSystemInformation(deviceNameOrIPAddress, out returnDeviceName, out returnFirmwareVersion, out httpStatusCode);
+			return RestInterface.GetSystemInformation(Orion, out returnDeviceName, out returnFirmwareVersion, out httpStatusCode);
 		}
 
 		public bool SystemState_Test(string deviceNameOrIPAddress)
 		{
-			RestInterface restInterface = new RestInterface();
-
 			string returnDeviceName;
 			string returnFirmwareVersion;
 			string returnPowerState;
 			string returnSystemStats;
 			string returnSystemErrors;
 			System.Net.HttpStatusCode httpStatusCode;
-			return RestInterface.GetSystemState(deviceNameOrIPAddress, out returnDeviceName, out returnFirmwareVersion, out returnPowerState, out returnSystemStats, out returnSystemErrors, out httpStatusCode);
+			return RestInterface.GetSystemState(Orion, out returnDeviceName, out returnFirmwareVersion, out returnPowerState, out returnSystemStats, out returnSystemErrors, out httpStatusCode);
 		}
 
 		public bool FileCopyingTest(string deviceNameOrIPAddress, string publicSharePath, string sampleVideoFile, out string destinationFile, out string returnDestinationFile, out bool mappedShare)

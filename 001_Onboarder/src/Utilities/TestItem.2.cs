@@ -5,7 +5,7 @@ using WDNetAnalyzer.DeviceTests;
 
 namespace Onboarder.Utilities
 {
-    public class TestItem : INotifyPropertyChanged
+    public partial class TestItem : INotifyPropertyChanged
     {
         private string _Name;
         private string _Description;
@@ -15,21 +15,7 @@ namespace Onboarder.Utilities
 
         public bool _ShowFixIt;
 
-        /// <summary>
-        /// A new item starts with Result false and the fix-it option hidden.
-        /// </summary>
-        public TestItem(string name, string description, bool isBlockingTest)
-        {
-            _Name = name;
-            _Description = description;
-            _IsBlockingTest = isBlockingTest;
-            _Result = false;
-            _ShowFixIt = false;
-        }
-
-        public string Name { get { return _Name; } }
         public string Description { get { return _Description; } }
-        public bool IsBlockingTest { get { return _IsBlockingTest; } }
 
         public bool ShowFixIt
         {
@@ -56,8 +42,6 @@ namespace Onboarder.Utilities
         }
 
         public ITest DeviceTest { get; set; }
-
-        public ITestFailure TestFailure { get; set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -9,7 +9,7 @@ namespace Onboarder.Utilities
     /// One row of the dialog's results list. The list binds Name, StatusMessage, FixItLabel and
     /// ShowFixIt, and the dialog adds a row only after its test fails.
     /// </summary>
-    public class TestItem
+    public partial class TestItem
     {
         #region Constructor(s)
 
@@ -37,8 +37,6 @@ namespace Onboarder.Utilities
         }
 
         public ITestFailure TestFailure { get; set; }
-
-        public bool ShowFixIt { get; set; }
 
         /// <summary>
         /// The fix-it button label. Lazy-loaded from the test failure's test.

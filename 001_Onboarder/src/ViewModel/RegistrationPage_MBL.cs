@@ -224,11 +224,11 @@ namespace Onboarder.ViewModel
                 switch (result) 
                 {
                     case Orion.CreateRemoteUserAccountResult.SUCCESS_NEW:
-                        AccountSuccess_Text = App.SharedData.DeviceModel.IxlaDorAccountCreated;
+                        AccountSuccess_Text = App.SharedData.DeviceModel.WD2GoAccountCreated;
                         AccountSuccessImage_Path = "/Onboarder;component/Resources/Images/email.png";
                         break;
                     case Orion.CreateRemoteUserAccountResult.SUCCESS_EXISTING:
-                        AccountSuccess_Text = App.SharedData.DeviceModel.IxlaDorAccountAlreadyExists;
+                        AccountSuccess_Text = App.SharedData.DeviceModel.WD2GoAccountAlreadyExists;
                         AccountSuccessImage_Path = "/Onboarder;component/Resources/Images/user.png";
                         break;
                     case Orion.CreateRemoteUserAccountResult.FAILURE:

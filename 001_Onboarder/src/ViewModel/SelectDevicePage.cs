@@ -94,7 +94,7 @@ namespace Onboarder.ViewModel
             }
         }
 
-        public List<Device> AvailableDevices
+        public IList<Device> AvailableDevices
         {
             get
             {
@@ -538,7 +538,7 @@ namespace Onboarder.ViewModel
         }
 
         /// <summary>
-        /// Loops until the device reports NoStatus (true). Returns false if the user declines a
+        /// Loops until the device reports Ok (true). Returns false if the user declines a
         /// dialog, the status is Fail, or anything throws. A Formatting status skips
         /// RaidCheckDialog and opens the init dialog in formatting mode.
         /// </summary>
@@ -550,7 +550,7 @@ namespace Onboarder.ViewModel
                 do
                 {
                     RaidDrivesStatus configState = App.SharedData.REST.RaidGetStatus();
-                    if (RaidDrivesStatusExtended.Status(configState) == RestInterface.eRaidStatus.NoStatus)
+                    if (RaidDrivesStatusExtended.Status(configState) == RestInterface.eRaidStatus.Ok)
                     {
                         return true;
                     }
@@ -569,7 +569,7 @@ namespace Onboarder.ViewModel
                     {
                         return false;
                     }
-                    if (RaidDrivesStatusExtended.Status(configState) == RestInterface.eRaidStatus.NoStatus)
+                    if (RaidDrivesStatusExtended.Status(configState) == RestInterface.eRaidStatus.Ok)
                     {
                         return true;
                     }

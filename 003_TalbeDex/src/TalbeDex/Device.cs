@@ -25,6 +25,8 @@ namespace TalbeDex
     public string SerialNumber { get; set; }
     public string MacAddress { get; set; }
     public string IP { get; set; }
+    /// <summary>The URL of the device's UPnP description.</summary>
+    public string Location { get; set; }
     public string FirmwareVersion { get; set; }
     public bool FirmwareVersionSupported { get; set; }
     public bool RESTFailed { get; set; }
@@ -64,6 +66,7 @@ namespace TalbeDex
       XPathNavigator mac = docNav.SelectSingleNode("//*[local-name()='macAddress']");
       if (mac != null)
         MacAddress = mac.Value.Trim();
+      Location = location;
       IP = HostOf(location);
     }
 
