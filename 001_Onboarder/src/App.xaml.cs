@@ -67,6 +67,12 @@ namespace Onboarder
                 // Parse the command line
                 _AppCommandLine.Parse(eventArgs.Args);
 
+                // An empty culture argument leaves the culture chosen by the locale manager.
+                if (App.AppCommandLine.Culture.Length > 0)
+                {
+                    LocaleMgr.Instance.SetCulture(App.AppCommandLine.Culture);
+                }
+
                 // App starts here!
                 SharedData.DeviceModel = Onboarder.DeviceModels.DeviceModelFactory.MakeDeviceModel();
                 // AppConfig.IsBeta picks the beta or release onboarding server.
@@ -84,12 +90,6 @@ namespace Onboarder
                 SharedData.DeviceDiscoverySubscription = SharedData.DeviceDiscovery.SubscribeToDiscoveryEvents(Instance, null, SharedData.DeviceModel as DiscoverableDevice);
                 SharedData.ScanLogGenerator = new ScanLogGenerator(Path.Combine(LogFolder, "logs"), SharedData.DeviceDiscovery);
                 SharedData.DeviceDiscovery.Start();
-
-                // An empty culture argument leaves the culture chosen by the locale manager.
-                if (App.AppCommandLine.Culture.Length > 0)
-                {
-                    LocaleMgr.Instance.SetCulture(App.AppCommandLine.Culture);
-                }
             }
             catch (Exception ex)
             {

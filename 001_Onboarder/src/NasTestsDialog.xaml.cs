@@ -84,12 +84,12 @@ namespace Onboarder
             this.InitializeNasTests(testList); 
 
             _Device = device;
-            this.DataContext = this;
 
             // Both must exist before Popup calls BuildTestList and before the bindings read
             // FailedTests.
             this.TestItemMap = new Dictionary<DiagTest, TestItem>();
             this.FailedTests = new ObservableCollection<TestItem>();
+            this.DataContext = this;
             this.MouseLeftButtonDown += MessageBoxOkCancel_MouseLeftButtonDown;
         }
 
@@ -364,12 +364,11 @@ namespace Onboarder
                     "WD2Go Access test", "WD2GO_REACHABILITY_TEST_DESC", false);
             }
 
-            // Cleanup gets no TestItem, so it is not counted in ProgressBarMaximum and never
-            // appears in the failure list.
+            // Cleanup gets no TestItem and never appears in the failure list.
             Tests.Cleanup.IsEnabled = AppConfig.RunCleanUpTest;
             
-            // the max value for the progressbar is number of tests, plus final icon show
-            this.ProgressBarMaximum = this.TestItemMap.Count + 1; 
+            // the max value for the progressbar is number of tests, plus the clean-up when it runs
+            this.ProgressBarMaximum = this.TestItemMap.Count + (Tests.Cleanup.IsEnabled ? 1 : 0);
         }
 
         private void AddTest(DiagTest test, bool enabled, bool showIfFailed, string testName, String localeKey, bool isBlocking)
@@ -488,8 +487,9 @@ namespace Onboarder
             // run performance tests if all necessary tests passed
             this.LaunchPerformanceTests(device.IP);
 
-            // having failed tests at any point show the support panel
-            this.IsAnyTestFailed = FailedTests.Count > 0;
+            // having failed tests at any point show the support panel; counted on the UI thread,
+            // after the failures queued there
+            Application.Current.Dispatcher.Invoke(() => this.IsAnyTestFailed = FailedTests.Count > 0);
 
             // close dialog if tests complete without error
             this.CloseIfNoTestFailed();

@@ -27,7 +27,7 @@ namespace Onboarder.ViewModel
                 string fileAsRTF = App.EULAFileAsRTF;
                 // FileMode.Open throws when the file is missing. The catch below logs it and
                 // leaves the viewer empty.
-                using (System.IO.FileStream fs = new System.IO.FileStream(fileAsRTF, System.IO.FileMode.Open))
+                using (System.IO.FileStream fs = new System.IO.FileStream(fileAsRTF, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 {
                     if (fs == null)
                     {

@@ -304,7 +304,7 @@ namespace Onboarder.ViewModel
 
 			if (nasDateTimeInfo == null)
 			{
-				App.Logger.LogError("Failed to get NAS time zone", "SetupCompletePage.SetNASDateTimeZone()");
+				App.Logger.LogError("SetupCompletePage.SetNASDateTimeZone()", "Failed to get NAS time zone");
 				return;
 			}
 
@@ -320,7 +320,7 @@ namespace Onboarder.ViewModel
 			// Make sure the windows info looks like the cloud device which always returns a format like this: +00:00, -04:30, +05:45
 			windowsUtcOffset = windowsUtcOffset.Substring(0, 6);
 
-			App.Logger.Log("Windows time zone UTC offset: " + windowsUtcOffset, "SetupCompletePage.SetNASDateTimeZone()");
+			App.Logger.Log("SetupCompletePage.SetNASDateTimeZone()", "Windows time zone UTC offset: " + windowsUtcOffset);
 
 			// Find a NAS timezone entry that matches the windows timezone
 			string tzName;
@@ -341,7 +341,7 @@ namespace Onboarder.ViewModel
 			}
 			else
 			{
-				App.Logger.LogError("Failed to lookup Windows time zone in NAS list", "SetupCompletePage.SetNASDateTimeZone()");
+				App.Logger.LogError("SetupCompletePage.SetNASDateTimeZone()", "Failed to lookup Windows time zone in NAS list");
 			}
 		}
 
