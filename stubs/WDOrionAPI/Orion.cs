@@ -173,7 +173,8 @@ namespace WDOrionAPI
                 DeviceUser user = d.FindUser(currentUserName);
                 if (user == null)
                     return CreateOrRenameUserResult.DeviceError;
-                if (!String.IsNullOrEmpty(newUserName) && d.FindUser(newUserName) != null && d.FindUser(newUserName) != user)
+                DeviceUser holder = String.IsNullOrEmpty(newUserName) ? null : d.FindUser(newUserName);
+                if (holder != null && holder != user)
                     return CreateOrRenameUserResult.ConflictExist;
                 if (!String.IsNullOrEmpty(newUserName))
                     user.Name = newUserName;

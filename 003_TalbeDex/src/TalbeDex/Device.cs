@@ -101,9 +101,11 @@ namespace TalbeDex
       return copy;
     }
 
+    static readonly IComparer<Device> _ComparerIpAddress = Comparer<Device>.Create(CompareIpAddress);
+
     public static IComparer<Device> ComparerIpAddress
     {
-      get { return Comparer<Device>.Create(CompareIpAddress); }
+      get { return _ComparerIpAddress; }
     }
 
     public override bool Equals(object obj)
