@@ -137,9 +137,9 @@ namespace WDNetAnalyzer.DeviceTests
         }
 
         /// <summary>
-        /// Renames the device through its REST API, then waits up to RenameDeviceTimeout for
-        /// discovery to find it under the new name. A device that cannot be renamed or is not
-        /// found again times out.
+        /// Renames the device through its REST API, then rescans every RescanInterval seconds and
+        /// waits up to RenameDeviceTimeout for discovery to find it under the new name. A device
+        /// that cannot be renamed or is not found again times out.
         /// </summary>
         public void Resolve()
         {
@@ -147,8 +147,14 @@ namespace WDNetAnalyzer.DeviceTests
             {
                 _Information.Orion.SetDeviceName(SuggestedHostName);
                 DateTime end = DateTime.Now.AddSeconds(_Information.RenameDeviceTimeout);
+                DateTime rescan = DateTime.Now;
                 while (true)
                 {
+                    if (DeviceDiscovery != null && DateTime.Now >= rescan)
+                    {
+                        Rescan();
+                        rescan = DateTime.Now.AddSeconds(RescanInterval);
+                    }
                     Device device = DeviceDiscovery == null ? null : DeviceDiscovery.FindDevice(_Information.SerialNumber);
                     if (device != null && String.Equals(device.FriendlyName, SuggestedHostName, StringComparison.OrdinalIgnoreCase))
                     {
@@ -166,6 +172,17 @@ namespace WDNetAnalyzer.DeviceTests
                     _Information.Logger.LogError("DuplicateNameResolver::Resolve", "Could not rename the device to " + SuggestedHostName, ex);
             }
             TimedOut = true;
+        }
+
+        private const int RescanInterval = 15;
+
+        /// <summary>
+        /// Discovery identifies a device once a scan, so only a rescan reads the new name. Rescan
+        /// clears the list the view binds, so it runs on the application's dispatcher.
+        /// </summary>
+        private void Rescan()
+        {
+            System.Windows.Application.Current.Dispatcher.Invoke(new Action(DeviceDiscovery.Rescan));
         }
 
         private IEnumerable<string> OtherDevicesNames()

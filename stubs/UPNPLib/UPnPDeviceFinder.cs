@@ -1,6 +1,6 @@
 // Stand-in for Windows' own UPnP service (upnp.dll, the "UPnP 1.0 Type Library" interop UPNPLib).
-// That service is part of Windows and cannot be had here: the finder answers with no devices,
-// so UPnP.DoNormalUPnP runs and finds nothing, as on a PC whose UPnP service is off.
+// That service is part of Windows and cannot be had here: this lets TalbeDex compile and is not
+// called, as both callers of UPnP.Refresh pass doNormalUPnP false. The finder answers with no devices.
 using System.Collections;
 using System.Collections.Generic;
 

@@ -433,6 +433,8 @@ namespace WDOrionAPI
                 Shares = e.Elements("Share").ToDictionary(s => (string)s.Attribute("name"), s => (string)s.Attribute("user"));
                 XElement raid = e.Element("Raid");
                 RaidStatus = (string)raid.Attribute("status");
+                // A device listed as rebuilding is under way, as SetRaidConfiguration leaves one
+                FormatProgress = RaidStatus == "rebuilding" ? 0 : -1;
                 Drives = List((string)raid.Attribute("drives"));
                 BusyDrives = List((string)raid.Attribute("busy"));
                 XElement update = e.Element("FirmwareUpdate");

@@ -387,11 +387,17 @@ namespace Onboarder.ViewModel
         }
 
         /// <summary>
-        /// The timer restarts before the visibility update, so an empty list switches from
-        /// nothing-found back to scanning.
+        /// Asks first; OK rescans the network. The timer restarts before the visibility update, so
+        /// an empty list switches from nothing-found back to scanning.
         /// </summary>
         public void OnRescanButton_Clicked()
         {
+            if (new RescanNetworkDialog().Popup() != MessageBoxResult.Yes)
+            {
+                return;
+            }
+
+            App.SharedData.DeviceDiscovery.Rescan();
             StartTimer();
             UpdateGridVisibility();
             UpdateWizardButtonState();

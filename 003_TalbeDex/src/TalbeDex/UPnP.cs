@@ -217,6 +217,8 @@ namespace TalbeDex
             }
             else
             {
+              // A byebye has no LOCATION: empty the set, as Refresh does, so the next alive identifies the device again
+              _WorkingSet.Clear();
               OnDeviceRemoved(dispatcher, device);
             }
           }

@@ -41,7 +41,7 @@ namespace Onboarder.Tests.TalbeDex
         }
 
         [Fact]
-        public void MonitorBroadcast_AddsOnAliveAndRemovesOnByeBye()
+        public void MonitorBroadcast_AddsOnAliveRemovesOnByeByeAndAddsAgainOnNextAlive()
         {
             using (SsdpPeer peer = new SsdpPeer())
             {
@@ -53,8 +53,9 @@ namespace Onboarder.Tests.TalbeDex
                 upnp.DeviceRemoved += removed.Add;
                 upnp.MonitorBroadcast(null);
 
-                SsdpPeer.Send(port, "NOTIFY * HTTP/1.1\r\nHOST: 239.255.255.250:1900\r\nNT: " + NasType +
-                    "\r\nNTS: ssdp:alive\r\nUSN: uuid:nas-2::" + NasType + "\r\nLOCATION: " + nas + "\r\n\r\n");
+                string alive = "NOTIFY * HTTP/1.1\r\nHOST: 239.255.255.250:1900\r\nNT: " + NasType +
+                    "\r\nNTS: ssdp:alive\r\nUSN: uuid:nas-2::" + NasType + "\r\nLOCATION: " + nas + "\r\n\r\n";
+                SsdpPeer.Send(port, alive);
                 Device device;
                 Assert.True(added.TryTake(out device, 10000));
                 Assert.Equal("MyCloud-7", device.FriendlyName);
@@ -64,6 +65,12 @@ namespace Onboarder.Tests.TalbeDex
                 Device gone;
                 Assert.True(removed.TryTake(out gone, 10000));
                 Assert.Equal(device, gone);
+
+                // back after a reboot
+                SsdpPeer.Send(port, alive);
+                Device again;
+                Assert.True(added.TryTake(out again, 10000));
+                Assert.Equal(device, again);
             }
         }
     }
